@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Per-level subclass with no behaviour beyond GameLevelBase.
+/// </summary>
+public class GameLevel3 : GameLevelBase {
+}
