@@ -6,11 +6,8 @@ using UnityEngine.EventSystems;
 /// One selectable hero shown on the unlock screen; its SoldierID links it to the soldier model
 /// data.
 /// </summary>
-public class EpicCharacterItem : MonoBehaviour
+public partial class EpicCharacterItem : MonoBehaviour
 {
-    [SerializeField] private int m_SoldierID;
-    public int SoldierID { get { return m_SoldierID; } }
-
     [SerializeField] private Transform m_Target, m_TargetEnemy;
 
     [SerializeField] private SoldierAnimator m_Soldier;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
-public class EpicCharacterItem : MonoBehaviour {
+public partial class EpicCharacterItem : MonoBehaviour {
 
 	/// <summary>
 	/// Both animations move at six frames a second.

@@ -47,7 +47,25 @@ public class EpicScene : MonoBehaviour
 
     void Awake()
     {
+        m_iapPurchase = EpicBattle.CustomPurchaser.Instance;
+        m_iapPurchase.OnInitCompleted += OnIAPInitCompleted;
 
+        // Takes the prices at once when the store is already up; otherwise Loading shows until
+        // OnIAPInitCompleted hides it.
+        if (m_iapPurchase.IsInitialized())
+        {
+            OnIAPInitCompleted(m_iapPurchase.Products);
+        }
+        else
+        {
+            Loading.showLoading();
+            m_iapPurchase.InitializePurchasing();
+        }
+    }
+
+    void OnDestroy()
+    {
+        m_iapPurchase.OnInitCompleted -= OnIAPInitCompleted;
     }
 
     // Use this for initialization

@@ -281,17 +281,19 @@ public class GameplayCanvas : MonoBehaviour
         // The button's flipped Y scale records the menu state; negative means shown (set in
         // topMenuStopMoving).
         if (m_ButtonShowHideTopMenu.localScale.y < 0)
-            showTopMenu();
-        else
             hideTopMenu();
+        else
+            showTopMenu();
     }
 
     private void hideTopMenu()
     {
+        moveMenu(m_TopMenu, m_TopMenuHidePos.position, topMenuStopMoving);
     }
 
     private void showTopMenu()
     {
+        moveMenu(m_TopMenu, m_TopMenuShowPos.position, topMenuStopMoving);
     }
 
     private void topMenuStopMoving()
@@ -317,10 +319,12 @@ public class GameplayCanvas : MonoBehaviour
 
     private void showBottomMenu()
     {
+        moveMenu(m_SubMenu, m_SubMenuShowPos.position, bottomMenuStopMoving);
     }
 
     private void hideBottomMenu()
     {
+        moveMenu(m_SubMenu, m_SubMenuHidePos.position, bottomMenuStopMoving);
     }
 
     private void bottomMenuStopMoving()

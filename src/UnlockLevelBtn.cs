@@ -1,4 +1,5 @@
 using WeldeLix;
+using EpicBattle;
 using UnityEngine.Events;
 
 public class UnlockLevelBtn : CustomIAPButton {

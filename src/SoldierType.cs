@@ -1,0 +1,8 @@
+/// <summary>
+/// Kinds of soldier.
+/// </summary>
+public enum SoldierType
+{
+    Melee,
+    Range
+}
