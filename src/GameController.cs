@@ -42,7 +42,8 @@ public class GameController : MonoBehaviour
     {
         m_CurrentState = GameState.Playing;
 
-        foreach (SoldierComponent soldier in FindObjectsOfType<SoldierComponent>())
+        // Heroes still hidden behind their spawn effect fight too.
+        foreach (SoldierComponent soldier in FindObjectsOfType<SoldierComponent>(true))
         {
             m_Soldiers[(int)soldier.Side].Add(soldier);
         }

@@ -57,12 +57,12 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : null;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object
+        public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
         {
             var found = new List<T>();
             foreach (GameObject go in Engine.s_Objects.ToArray())
             {
-                if (go.m_Destroyed || !go.activeInHierarchy)
+                if (go.m_Destroyed || (!includeInactive && !go.activeInHierarchy))
                     continue;
                 foreach (Component c in go.m_Components)
                 {
