@@ -44,8 +44,7 @@ public class Loading : MonoBehaviour {
 	}
 
 	IEnumerator coroutineDestroy() {
-		// Yielding a plain value waits only one frame; this does not wait for the fade duration.
-		yield return m_CanvasFadeEffect.Duration;
+		yield return new WaitForSeconds (m_CanvasFadeEffect.Duration);
 		DestroyObject (gameObject);
 	}
 

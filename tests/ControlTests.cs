@@ -28,18 +28,25 @@ public class ControlTests
             GameObject go = Ed.Obj("Touch");
             finger = go.AddComponent<FingerMove>();
             go.AddComponent<PinchInputModule>();
+            go.AddComponent<SingleFingerInputModule>();
         });
         Transform camera = Camera.main.transform;
+        int taps = 0;
+        finger.OnTouchEnd += position => taps++;
 
-        finger.OnSingleFingerDown(new Vector2(400, 240));
-        finger.OnSingleFingerDrag(new Vector2(100, 0));
+        // 100 px at 0.05 units a pixel; a drag is no tap.
+        game.Drag(400, 240, 500, 240);
         Assert.Equal(-5, camera.position.x, 3);
         // Far off: stopped 5 units inside the map's corner.
-        finger.OnSingleFingerDrag(new Vector2(1000, 1000));
+        game.Drag(100, 40, 700, 440);
         Assert.Equal(-18.333f, camera.position.x, 2);
         Assert.Equal(-9, camera.position.y, 2);
+        Assert.Equal(0, taps);
+        game.Tap(300, 200);
+        Assert.Equal(1, taps);
 
-        // Zooming out stops while the view still fits the map from the corner (size 13 at most).
+        // Zooming out stops while the view still fits the map from the corner (size 13 at most);
+        // two fingers do not pan.
         game.Pinch(-200);
         Assert.InRange(Camera.main.orthographicSize, 12.4f, 13.01f);
         game.Pinch(400);

@@ -430,9 +430,10 @@ public class JobTests
         Assert.Equal(1, H.Count(game, "Loading..."));
         Assert.Equal(1, H.Find<CanvasGroup>("Fade").alpha, 2);
         Loading.hideLoading();
+        // Half a second at full alpha, then half a second's fade, then gone.
+        game.Wait(0.75f);
+        Assert.InRange(H.Find<CanvasGroup>("Fade").alpha, 0.05f, 0.95f);
         game.Wait(0.3f);
-        H.Sees(game, "text Text: Loading...");
-        game.Wait(0.4f);
         H.Misses(game, "Loading...");
     }
 
