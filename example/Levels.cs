@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using external;
@@ -55,18 +54,6 @@ static class Levels
         SpriteRenderer boundary = SpriteObj("Boundary", map.transform, Art.Get("boundary", 0.2f, MAP_HEIGHT), 0, 0, 1.9f);
         Set(background, "m_BackgroundSprite", backgroundSprite);
         Set(background, "m_BoundarySprite", boundary);
-
-        SoldierUtils utils = Obj("SoldierUtils").AddComponent<SoldierUtils>();
-        List<Sprite> soldiers = new List<Sprite>(), cards = new List<Sprite>(), cardsLocked = new List<Sprite>();
-        for (int id = 1; id <= Prefabs.UnitCount; id++)
-        {
-            soldiers.Add(Art.Frames(id, "Idle", 4)[0]);
-            cards.Add(Art.Card(id, false));
-            cardsLocked.Add(Art.Card(id, true));
-        }
-        Set(utils, "m_SoldierSprites", soldiers);
-        Set(utils, "m_CardSprites", cards);
-        Set(utils, "m_CardLockSprites", cardsLocked);
 
         Obj("SoldierModelLoader").AddComponent<SoldierModelLoader>();
         Obj("GameController").AddComponent<GameController>();

@@ -94,6 +94,7 @@ static class Prefabs
 
         BoxCollider box = go.AddComponent<BoxCollider>();
         box.size = new Vector3(UNIT_WIDTH, UNIT_HEIGHT, 0.2f);
+        go.AddComponent<SoldierAnimator>();
         return go;
     }
 

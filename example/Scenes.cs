@@ -20,10 +20,25 @@ static class Scenes
         }
     }
 
+    /// <summary>
+    /// The splash also holds SoldierUtils, which keeps itself for every later scene.
+    /// </summary>
     static void Splash()
     {
         Cam(10);
         Obj("SplashScene").AddComponent<SplashScene>();
+
+        SoldierUtils utils = Obj("SoldierUtils").AddComponent<SoldierUtils>();
+        List<Sprite> soldiers = new List<Sprite>(), cards = new List<Sprite>(), cardsLocked = new List<Sprite>();
+        for (int id = 1; id <= Prefabs.UnitCount; id++)
+        {
+            soldiers.Add(Art.Frames(id, "Idle", 4)[0]);
+            cards.Add(Art.Card(id, false));
+            cardsLocked.Add(Art.Card(id, true));
+        }
+        Set(utils, "m_SoldierSprites", soldiers);
+        Set(utils, "m_CardSprites", cards);
+        Set(utils, "m_CardLockSprites", cardsLocked);
     }
 
     static void MainMenu()
@@ -66,6 +81,7 @@ static class Scenes
             Set(character, "m_SoliderID", id);
             Set(character, "m_IdleSprites", new List<Sprite>(idle));
             Set(character, "m_AttackSprites", new List<Sprite>(Art.Frames(id, "Attack", 4)));
+            Set(character, "m_Soldier", Resources.Load<SoldierAnimator>("Units/Hero_" + id.ToString("D2")));
             Label("Name", item.transform, "Hero " + id, 0, -80);
         }
 

@@ -483,9 +483,8 @@ public class JobTests
     [Fact]
     public void J24_EpicCharacterLoopsIdleFiveTimesThenAttacks()
     {
-        Game game = H.Level();
-        game.Click("25");
-        game.Click("Yes");
+        Game game = H.Menu();
+        game.Click("Epic");
         H.To("Epic");
         EpicCharacterItem item = H.Find<EpicCharacterItem>("Hero_03");
         Image idle = item.transform.Find("Idle").GetComponent<Image>(), attack = item.transform.Find("Attack").GetComponent<Image>();
@@ -504,5 +503,6 @@ public class JobTests
         item.updateData(Singleton<ModelManager>.getInstance().SoldierInfoByID(4));
         Assert.Equal("Hero_04/Idle/1", idle.sprite.name);
         Assert.Equal(4, item.Model.ID);
+        Assert.Equal(3, item.getSoldierPrefab().ID);
     }
 }
