@@ -71,15 +71,53 @@ public class Game
     }
 
     /// <summary>
-    /// The active UI of that kind that stands on the screen (a hidden menu is moved off it).
+    /// The active UI of that kind that stands on the screen (a hidden menu is moved off it) and
+    /// that a click can reach.
     /// </summary>
     static T[] OnScreen<T>() where T : Component
     {
+        Predicate<Component> reachable = Reachable();
         return Array.FindAll(UnityEngine.Object.FindObjectsOfType<T>(), ui =>
         {
             Vector3 p = ui.transform.position;
-            return p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
+            return p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height && reachable(ui);
         });
+    }
+
+    /// <summary>
+    /// What a click or a finger reaches, as Unity's UI raycast stops at the topmost panel that
+    /// covers the screen: everything while none is up, else what is drawn from the last active
+    /// Cover on, that is the panel's contents and what stands over it.
+    /// </summary>
+    static Predicate<Component> Reachable()
+    {
+        List<Transform> drawn = new List<Transform>();
+        foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>())
+        {
+            if (root.parent == null)
+            {
+                AddDrawn(root, drawn);
+            }
+        }
+        int cover = drawn.FindLastIndex(t => t.GetComponent<Cover>() != null);
+        return ui => cover < 0 || drawn.IndexOf(ui.transform) >= cover;
+    }
+
+    /// <summary>
+    /// The active objects in the order they are drawn: a parent before its children, a later
+    /// sibling over an earlier one; the roots come in the order they were made.
+    /// </summary>
+    static void AddDrawn(Transform t, List<Transform> drawn)
+    {
+        if (!t.gameObject.activeSelf)
+        {
+            return;
+        }
+        drawn.Add(t);
+        for (int i = 0; i < t.childCount; i++)
+        {
+            AddDrawn(t.GetChild(i), drawn);
+        }
     }
 
     static string PathOf(Transform t)
@@ -193,7 +231,7 @@ public class Game
 
     /// <summary>
     /// Fingers down at from, moved to to over the given frames, then lifted: Input's touches and
-    /// mouse position each frame, and the pointer handlers of every active script, as a touch
+    /// mouse position each frame, and the pointer handlers that the fingers reach, as a touch
     /// screen gives them.
     /// </summary>
     void Fingers(Vector2[] from, Vector2[] to, int moveFrames)
@@ -268,12 +306,16 @@ public class Game
         Input.mousePosition = pointers[0].position;
     }
 
+    /// <summary>
+    /// The pointer handlers that a finger reaches.
+    /// </summary>
     static List<T> Handlers<T>()
     {
         List<T> handlers = new List<T>();
+        Predicate<Component> reachable = Reachable();
         foreach (MonoBehaviour behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
         {
-            if (behaviour is T handler && behaviour.isActiveAndEnabled)
+            if (behaviour is T handler && behaviour.isActiveAndEnabled && reachable(behaviour))
             {
                 handlers.Add(handler);
             }

@@ -129,10 +129,12 @@ static class Levels
         subToggle.transform.localEulerAngles = new Vector3(0, 0, 90);
         Set(canvas, "m_ButtonShowHideSubMenu", subToggle.transform);
 
-        Set(canvas, "m_GameEnd", GameEndPanel(root.transform));
+        GameObject endPanel = GameEndPanel(root.transform);
+        Set(canvas, "m_GameEnd", endPanel);
 
         // The lock screen of a level out of reach.
         GameObject lockPanel = Obj("GameLock", root.transform, 400, 240);
+        lockPanel.AddComponent<Cover>();
         GameLock gameLock = lockPanel.AddComponent<GameLock>();
         Label("Message", lockPanel.transform, "Level locked", 0, 80);
         Set(canvas, "m_TextLevelLock", Label("TextLevelLock", lockPanel.transform, "", 0, 40));
@@ -140,6 +142,11 @@ static class Levels
         canvas.unlockBtn = IAPButton<UnlockLevelBtn>("UnlockLevelBtn", lockPanel.transform, 100, 100, -60);
         lockPanel.SetActive(false);
         Set(canvas, "m_GameLock", lockPanel);
+
+        // The top menu is drawn over the lock screen, so its arrows still page through the
+        // levels; the end panel over both.
+        top.SetAsLastSibling();
+        endPanel.transform.SetAsLastSibling();
     }
 
     /// <summary>
@@ -163,6 +170,7 @@ static class Levels
     static GameObject GameEndPanel(Transform parent)
     {
         GameObject go = Obj("GameEnd", parent, 400, 240);
+        go.AddComponent<Cover>();
         GameEnd end = go.AddComponent<GameEnd>();
         Set(end, "m_TextTitle", Label("Title", go.transform, "", 0, 150));
         Label("DiamondLabel", go.transform, "Diamonds", -60, 100);

@@ -101,6 +101,7 @@ static class Prefabs
     static GameObject MakePopup()
     {
         GameObject go = Obj("Popup", null, 400, 240);
+        go.AddComponent<Cover>();
         Popup popup = go.AddComponent<Popup>();
         Set(popup, "m_TextTitle", Label("Title", go.transform, "", 0, 100));
         Set(popup, "m_TextContent", Label("Content", go.transform, ""));
@@ -116,6 +117,7 @@ static class Prefabs
     static GameObject MakeLoading()
     {
         GameObject go = Obj("Loading", null, 400, 240);
+        go.AddComponent<Cover>();
         GameObject fade = Obj("Fade", go.transform);
         fade.AddComponent<CanvasGroup>().alpha = 0;
         fade.AddComponent<CanvasGroupFadeEffect>();

@@ -51,6 +51,7 @@ static class Scenes
         Btn("Setting", root.transform, "Setting", menu.onButtonSetting, 400, 140);
 
         GameObject popup = Obj("PopupSetting", root.transform, 400, 240);
+        popup.AddComponent<Cover>();
         Toggle bgm = Tog("BGM", popup.transform, "Music", menu.onToggleMusic, 0, 40);
         Toggle sfx = Tog("SFX", popup.transform, "Sound", menu.onToggleSound, 0, -40);
         Btn("Close", popup.transform, "Close", null, 0, -120).onClick.AddListener(() => popup.SetActive(false));

@@ -70,10 +70,7 @@ public class JobTests
     [Fact]
     public void J04_EpicOpensAndBackReturnsToTheMenu()
     {
-        Game game = H.Menu();
-        game.Click("Epic");
-        game.Wait(0.6f);
-        Assert.Equal("Epic", H.Scene);
+        Game game = H.Epic();
         H.Sees(game, "text TotalDiamond: 100");
         game.Click("Back");
         game.Wait(0.6f);
@@ -104,16 +101,19 @@ public class JobTests
         game.Click("UnlockDiamond");
         H.Sees(game, "text Content: Do you want to unlock this hero?", "button Button1 [Yes]", "button Button2 [No]");
         game.Click("Yes");
-        H.Sees(game, "text Content: Hero unlocked!", "text TotalDiamond: 20");
+        H.Sees(game, "text Content: Hero unlocked!");
+        game.Click("OK");
+        H.Sees(game, "text TotalDiamond: 20");
         H.Misses(game, "LOCKED");
         Assert.True(H.User.IsHeroUnlocked(3));
-        game.Click("OK");
 
         game.Click("Next");
         H.Sees(game, "text Name: Hero 4", "button UnlockDiamond [150]");
         game.Click("UnlockDiamond");
         game.Click("Yes");
-        H.Sees(game, "text Content: Not enough diamond!", "text TotalDiamond: 20", "text Lock: LOCKED");
+        H.Sees(game, "text Content: Not enough diamond!");
+        game.Click("OK");
+        H.Sees(game, "text TotalDiamond: 20", "text Lock: LOCKED");
         Assert.False(H.User.IsHeroUnlocked(4));
         Assert.Equal(20, H.User.CurrentDiamond);
     }
@@ -132,23 +132,27 @@ public class JobTests
 
         game.Click("UnlockIAP");
         game.Click("Yes");
-        game.Wait(0.2f);
-        H.Sees(game, "text Content: Unlock hero failed!", "text Lock: LOCKED");
-        Assert.False(H.User.IsHeroUnlocked(3));
+        // The answer's popup stands over the loading overlay, which fades out behind it.
+        game.Wait(1.1f);
+        H.Sees(game, "text Content: Unlock hero failed!");
         game.Click("OK");
+        H.Sees(game, "text Lock: LOCKED");
+        Assert.False(H.User.IsHeroUnlocked(3));
 
         UnityPurchasing.testPurchasesPay = true;
         try
         {
             game.Click("UnlockIAP");
             game.Click("Yes");
-            game.Wait(0.2f);
+            game.Wait(1.1f);
         }
         finally
         {
             UnityPurchasing.testPurchasesPay = false;
         }
-        H.Sees(game, "text Content: Hero unlocked!", "text TotalDiamond: 100");
+        H.Sees(game, "text Content: Hero unlocked!");
+        game.Click("OK");
+        H.Sees(game, "text TotalDiamond: 100");
         H.Misses(game, "LOCKED");
         Assert.True(H.User.IsHeroUnlocked(3));
     }
@@ -294,8 +298,9 @@ public class JobTests
 
         Singleton<RewardController>.getInstance().videoReady = false;
         game.Click("AddHeadCntBtn");
-        H.Sees(game, "text Content: Don't have video reward right now!\\nPlease try again later!", "text TextCount: 0/10");
+        H.Sees(game, "text Content: Don't have video reward right now!\\nPlease try again later!");
         game.Click("OK");
+        H.Sees(game, "text TextCount: 0/10");
         Singleton<RewardController>.getInstance().videoReady = true;
         game.Click("AddHeadCntBtn");
         H.Sees(game, "text TextCount: 0/12", "button AddHeadCntIAPBtn [+2]");
@@ -312,9 +317,11 @@ public class JobTests
         }
         H.Sees(game, "text TextCount: 0/14", "button AddHeadCntIAPBtn [+2] (off)");
 
+        // To the locked level 2 and back.
         game.Click("NextLevel");
-        Assert.Equal("lv2", H.Scene);
-        H.Sees(game, "text TextMeat: 50", "text TextCount: 0/10", "button AddCoinBtn [+50]", "button AddHeadCntBtn [+2]");
+        game.Click("OK");
+        Assert.Equal("lv1", H.Scene);
+        H.Sees(game, "text TextMeat: 40", "text TextCount: 0/10", "button AddCoinBtn [+50]", "button AddHeadCntBtn [+2]");
         H.Misses(game, "IAPBtn");
     }
 
@@ -334,6 +341,10 @@ public class JobTests
         H.Sees(game, "text Message: Level locked");
         game.Click("NextLevel");
         H.Sees(game, "text TextLevelLock: Level 3", "button UnlockLevelBtn [+100] (off)");
+        // The lock screen takes the touches and clicks over what it covers.
+        game.Tap(200, 240);
+        H.Misses(game, "EffectSpawnHero", "Clear");
+        Assert.False(game.Click("Play"));
         game.Click("OK");
         game.Click("OK");
         // Two steps back: level 3, level 2, level 1.
@@ -419,7 +430,8 @@ public class JobTests
         Popup.showPopup("Choose", "three", "A", () => pressed = 1, "B", () => pressed = 2, "C", () => pressed = 3);
         game.Wait(0.05f);
         H.Sees(game, "text Title: Choose", "button Button1 [A]", "button Button2 [B]", "button Button3 [C]");
-        H.Misses(game, "First");
+        H.Misses(game, "First", "button Levels");
+        Assert.False(game.Click("Levels"));
         game.Click("B");
         Assert.Equal(2, pressed);
         H.Misses(game, "Title", "Button");
