@@ -53,9 +53,8 @@ public partial class EpicCharacterItem : MonoBehaviour {
 				yield return new WaitForSeconds (1 / FPS);
 			}
 		}
-		// The two coroutines call each other, so every cycle adds another nested coroutine that is
-		// not finished.
-		yield return coroutineAnimAttack ();
+		// The two coroutines start each other and end, so no cycle is left waiting on the next.
+		StartCoroutine (coroutineAnimAttack ());
 	}
 
 	IEnumerator coroutineAnimAttack() {
@@ -64,7 +63,7 @@ public partial class EpicCharacterItem : MonoBehaviour {
 			m_CharacterAttImage.sprite = m_AttackSprites [index];
 			yield return new WaitForSeconds (1 / FPS);
 		}
-		yield return coroutineAnimIdle ();
+		StartCoroutine (coroutineAnimIdle ());
 	}
 
 	/// <summary>

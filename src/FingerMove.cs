@@ -194,8 +194,8 @@ public class FingerMove : MonoBehaviour , ISingleFingerHandler, IPinchHandler
             // Clamp the field of view to make sure it's between 0 and 180.
             camera.fieldOfView = Mathf.Clamp(camera.fieldOfView, 0.1f, 179.9f);
 
-            //Calulate camera width height
-            float cameraHeight = Camera.main.orthographicSize * 2;
+            //Calulate camera width height, at the background's distance from the camera
+            float cameraHeight = 2 * Mathf.Abs(Background.Instance.BackgroundSprite.bounds.center.z - camera.transform.position.z) * Mathf.Tan(camera.fieldOfView * 0.5f * Mathf.Deg2Rad);
             float cameraWidth = cameraHeight * Camera.main.aspect;
 
             m_CameraMinPos.x = Background.Instance.BackgroundSprite.bounds.min.x + cameraWidth / 2;

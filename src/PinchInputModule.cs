@@ -60,7 +60,10 @@ public class PinchInputModule : MonoBehaviour,IPointerDownHandler, IPointerUpHan
 
 		if (currentFirstFinger == data.pointerId)
 		{
-			currentFirstFinger = -1;
+			// The second finger, if still down, becomes the first, so a new finger can pinch with it.
+			currentFirstFinger = currentSecondFinger;
+			positionFirst = positionSecond;
+			currentSecondFinger = -1;
 
 			if (pinching)
 			{

@@ -43,7 +43,7 @@ public class SceneUtils
         CanvasGroup imgFx = sceneReplaceObj.GetComponent<CanvasGroup>();
         imgFx.alpha = 0;
         // Start coroutine to replace scene
-        sceneReplaceObj.GetComponent<SceneReplaceView>().StartCoroutine(coroutinLoadScene(sceneReplaceObj, imgFx, sceneName, duration, callback, false));
+        sceneReplaceObj.GetComponent<SceneReplaceView>().StartCoroutine(coroutinLoadScene(sceneReplaceObj, imgFx, sceneName, duration, callback, isAsync));
     }
 
     /// <summary>

@@ -48,10 +48,10 @@ public class SoldierComponent : MonoBehaviour {
 	
 	public bool HeadLeft {
 		get {
-			return transform.localScale.x < 0;
+			return transform.localScale.x > 0;
 		}
 		set {
-			// Scale x of 1 means facing left here, so HeadLeft is true only for a negative x;
+			// Scale x of 1 means facing left here, so HeadLeft is true only for a positive x;
 			// flipping also mirrors every child.
 			transform.localScale = new Vector3(value ? 1 : -1 , 1, 1);
 		}
@@ -59,7 +59,7 @@ public class SoldierComponent : MonoBehaviour {
 	
 	public bool HeadRight {
 		get {
-			return transform.localScale.x > 0;
+			return transform.localScale.x < 0;
 		}
 		set {
 			transform.localScale = new Vector3(value ? -1 : 1, 1, 1);

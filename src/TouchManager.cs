@@ -157,7 +157,8 @@ public class TouchManager : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         // r is always true, so comparing with it is the same as testing the value itself.
         var r = true;
         // One-finger pan. startMove holds last frame's finger position, and Vector3.zero means no
-        // press is being tracked, so Moved is ignored until a Began arrives.
+        // press is being tracked (none yet, or two fingers were down), so a Moved then only marks
+        // where the next one is measured from.
         if (Input.touchCount == 1)
         {
            
@@ -170,6 +171,7 @@ public class TouchManager : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
                 case TouchPhase.Moved:
                     if (startMove == Vector3.zero)
                     {
+                        startMove = touch1.position;
                         break;
                     }
                     // kc is the absolute per-axis finger movement since last frame (square root of
@@ -200,6 +202,7 @@ public class TouchManager : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         // shrink the size by 0.1 each, 0.2 in total.
         if (Input.touchCount > 1)
         {
+            startMove = Vector3.zero;
             var touchs = Input.touches.Take(2).ToList();
             // touchLeft holds the touch with the greater x and touchRight the smaller. If both
             // have equal x, both refer to the first touch.

@@ -8,7 +8,7 @@ public class ZoomInAction : MonoBehaviour
     [SerializeField] float m_Duration = 0.25f;
     [SerializeField] Ease m_EaseType = Ease.OutBack;
 
-    Vector3 m_OrgScale;
+    [SerializeField] Vector3 m_OrgScale;
 
     public UnityEvent AnimationDone
     {

@@ -136,9 +136,11 @@ public class ControlTests
             fadeObject.SendMessage("OnValidate");
             GameObject zoomObject = Ed.Obj("Zoom");
             zoomObject.transform.localScale = Vector3.one * 2;
-            zoom = zoomObject.AddComponent<ZoomInAction>();
-            Ed.Set(zoom, "m_AnimateDone", new UnityEvent());
+            Ed.Set(zoomObject.AddComponent<ZoomInAction>(), "m_AnimateDone", new UnityEvent());
+            // The editor validates the prefab; a player loads only what it saved.
             zoomObject.SendMessage("OnValidate");
+            Engine.RegisterAsset("Zoom", zoomObject);
+            zoom = Object.Instantiate(zoomObject).GetComponent<ZoomInAction>();
             rotate = Ed.Obj("Rotate").AddComponent<AutoRotate>();
         });
         int done = 0;

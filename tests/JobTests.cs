@@ -417,6 +417,26 @@ public class JobTests
         game.Pinch(400);
         Assert.Equal(8.5f, camera.orthographicSize, 2);
         H.Sees(game, "text TextCount: 0/10");
+
+        // A pinch whose right finger lifts while the left one drags on to the right: the pan goes on
+        // from where that finger is, 10 px a frame, with no jump for the way it moved while pinching.
+        Fingers(new Touch { fingerId = 0, position = new Vector2(300, 240), phase = TouchPhase.Began });
+        Fingers(new Touch { fingerId = 0, position = new Vector2(300, 240), phase = TouchPhase.Stationary },
+            new Touch { fingerId = 1, position = new Vector2(500, 240), phase = TouchPhase.Began });
+        Fingers(new Touch { fingerId = 0, position = new Vector2(380, 240), phase = TouchPhase.Moved },
+            new Touch { fingerId = 1, position = new Vector2(420, 240), phase = TouchPhase.Ended });
+        for (int x = 390; x <= 410; x += 10)
+        {
+            Fingers(new Touch { fingerId = 0, position = new Vector2(x, 240), phase = TouchPhase.Moved });
+        }
+        Fingers();
+        Assert.Equal(4 - 2 * 10 * 2.5f / 60, camera.transform.position.x, 2);
+    }
+
+    static void Fingers(params Touch[] touches)
+    {
+        Input.SetTouches(touches);
+        Engine.Step();
     }
 
     [Fact]
