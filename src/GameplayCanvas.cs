@@ -83,7 +83,7 @@ public class GameplayCanvas : MonoBehaviour
 
     private int m_CurrentLevel;
 
-    private List<SoldierCard> m_ListSoldierItemTeled = new List<SoldierCard>();
+    private List<SoldierCard> m_ListSoldierCard = new List<SoldierCard>();
 
     public static GameplayCanvas Instance { get; private set; }
 
@@ -122,7 +122,7 @@ public class GameplayCanvas : MonoBehaviour
                 continue;
             SoldierCard item = Instantiate(m_CardTemplate, m_ItemContainer, false) as SoldierCard;
             item.updateData(soldier, onSelectCard);
-            m_ListSoldierItemTeled.Add(item);
+            m_ListSoldierCard.Add(item);
         }
         initUI();
         TouchingManager.OnTouchBegan += onTouchOnMap;
@@ -236,10 +236,10 @@ public class GameplayCanvas : MonoBehaviour
 
     void resetSoldierCard()
     {
-        foreach (SoldierCard card in m_ListSoldierItemTeled)
+        foreach (SoldierCard card in m_ListSoldierCard)
             card.unSelect();
         // Requires at least one card; the first card is selected by default after every reset.
-        m_ListSoldierItemTeled[0].onSelect();
+        m_ListSoldierCard[0].onSelect();
     }
 
     private void onSelectCard(int soldierID, bool isSelect)
@@ -249,7 +249,7 @@ public class GameplayCanvas : MonoBehaviour
         else
             GameLevelBase.Instance.setSelectSoldierID(0);
 
-        foreach (SoldierCard card in m_ListSoldierItemTeled)
+        foreach (SoldierCard card in m_ListSoldierCard)
         {
             // Clearing the other cards keeps at most one card selected at a time.
             if (card.HeroID != soldierID)

@@ -154,8 +154,6 @@ public class TouchManager : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 
     void Update()
     {
-        // r is always true, so comparing with it is the same as testing the value itself.
-        var r = true;
         // One-finger pan. startMove holds last frame's finger position, and Vector3.zero means no
         // press is being tracked (none yet, or two fingers were down), so a Moved then only marks
         // where the next one is measured from.
@@ -204,14 +202,14 @@ public class TouchManager : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         {
             startMove = Vector3.zero;
             var touchs = Input.touches.Take(2).ToList();
-            // touchLeft holds the touch with the greater x and touchRight the smaller. If both
+            // touchLeft holds the touch with the smaller x and touchRight the greater. If both
             // have equal x, both refer to the first touch.
-            var touchLeft = touchs.FirstOrDefault(t => t.position.x == touchs.Max(tc => tc.position.x));
-            var touchRight = touchs.FirstOrDefault(t => t.position.x == touchs.Min(tc => tc.position.x));
-            switch (touchRight.phase)
+            var touchRight = touchs.FirstOrDefault(t => t.position.x == touchs.Max(tc => tc.position.x));
+            var touchLeft = touchs.FirstOrDefault(t => t.position.x == touchs.Min(tc => tc.position.x));
+            switch (touchLeft.phase)
             {
                 case TouchPhase.Began:
-                    startLeft = touchRight.position;
+                    startLeft = touchLeft.position;
                     break;
                 case TouchPhase.Moved:
                     if (startLeft == Vector3.zero)
@@ -220,29 +218,29 @@ public class TouchManager : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
                     }
                     // For the smaller-x finger, moving left shrinks the size (zoom in), moving
                     // right grows it, and no horizontal change leaves null and does nothing.
-                    var isZoomIn = touchRight.position.x == startLeft.x ? (bool?)null : touchRight.position.x < startLeft.x;
-                    var deltaZoomLeft = Mathf.Sqrt(Mathf.Pow(touchRight.position.x - startLeft.x, 2));
+                    var isZoomIn = touchLeft.position.x == startLeft.x ? (bool?)null : touchLeft.position.x < startLeft.x;
+                    var deltaZoomLeft = Mathf.Sqrt(Mathf.Pow(touchLeft.position.x - startLeft.x, 2));
                     if (isZoomIn != null )
                     {
                         if (!isZoomIn.Value)
                         {
                             eventCamera.orthographicSize = Mathf.Clamp(eventCamera.orthographicSize + deltaZoomLeft * zoomSpeed * Time.deltaTime, CAMERA_ORTHOR_MIN_SIZE, orthoSize);
                         }
-                        else if (isZoomIn.Value == r)
+                        else if (isZoomIn.Value)
                         {
                             eventCamera.orthographicSize = Mathf.Clamp(eventCamera.orthographicSize - deltaZoomLeft * zoomSpeed * Time.deltaTime, CAMERA_ORTHOR_MIN_SIZE, orthoSize);
                         }
                     }
-                    startLeft = touchRight.position;
+                    startLeft = touchLeft.position;
                     break;
                 case TouchPhase.Ended:
                     startLeft = Vector3.zero;
                     break;
             }
-            switch (touchLeft.phase)
+            switch (touchRight.phase)
             {
                 case TouchPhase.Began:
-                    startRight = touchLeft.position;
+                    startRight = touchRight.position;
                     break;
                 case TouchPhase.Moved:
                     if (startRight == Vector3.zero)
@@ -251,20 +249,20 @@ public class TouchManager : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
                     }
                     // For the greater-x finger, moving right shrinks the size (zoom in) and moving
                     // left grows it.
-                    var isZoomOut = touchLeft.position.x == startRight.x ? (bool?)null : touchLeft.position.x > startRight.x;
-                    var deltaZoomRight = Mathf.Sqrt(Mathf.Pow(touchLeft.position.x - startRight.x, 2));
-                    if (isZoomOut != null)
+                    var isZoomIn = touchRight.position.x == startRight.x ? (bool?)null : touchRight.position.x > startRight.x;
+                    var deltaZoomRight = Mathf.Sqrt(Mathf.Pow(touchRight.position.x - startRight.x, 2));
+                    if (isZoomIn != null)
                     {
-                        if (!isZoomOut.Value)
+                        if (!isZoomIn.Value)
                         {
                             eventCamera.orthographicSize = Mathf.Clamp(eventCamera.orthographicSize + deltaZoomRight * zoomSpeed * Time.deltaTime, CAMERA_ORTHOR_MIN_SIZE, orthoSize);
                         }
-                        else if (isZoomOut.Value == r)
+                        else if (isZoomIn.Value)
                         {
                             eventCamera.orthographicSize = Mathf.Clamp(eventCamera.orthographicSize - deltaZoomRight * zoomSpeed * Time.deltaTime, CAMERA_ORTHOR_MIN_SIZE, orthoSize);
                         }
                     }
-                    startRight = touchLeft.position;
+                    startRight = touchRight.position;
                     break;
                 case TouchPhase.Ended:
                     startRight = Vector3.zero;
