@@ -120,7 +120,7 @@ public class GameplayCanvas : MonoBehaviour
             // below 100.
             if (soldier.ID >= 100)  //ignore hero
                 continue;
-            SoldierCard item = Instantiate(m_CardTemplate, m_ItemContainer, false) as SoldierCard;
+            SoldierCard item = Instantiate(m_CardTemplate, m_ItemContainer, false);
             item.updateData(soldier, onSelectCard);
             m_ListSoldierCard.Add(item);
         }

@@ -32,7 +32,7 @@ public class MainMenuScene : MonoBehaviour {
 	{
 		// Opens the level after the highest one won, e.g. with 3 won it loads SCENE_LEVEL_FORMAT
 		// filled with 4.
-		int maxWonLevel = (int)Singleton<UserManager>.getInstance().MaxWonLevel ();
+		int maxWonLevel = Singleton<UserManager>.getInstance().MaxWonLevel ();
 		SceneUtils.loadScene(string.Format (SceneConfig.SCENE_LEVEL_FORMAT, maxWonLevel + 1));
 	}
 

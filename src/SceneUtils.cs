@@ -36,7 +36,7 @@ public class SceneUtils
             // Cached after the first load. The prefab needs a CanvasGroup and a SceneReplaceView.
             s_ReplaceScenePrefab = Resources.Load<GameObject>("Prefabs/ReplaceSceneFx");
         }
-        GameObject sceneReplaceObj = GameObject.Instantiate(s_ReplaceScenePrefab) as GameObject;
+        GameObject sceneReplaceObj = GameObject.Instantiate(s_ReplaceScenePrefab);
         // Keeps the overlay, and the coroutine running on it, alive through the load.
         GameObject.DontDestroyOnLoad(sceneReplaceObj);
 

@@ -40,7 +40,7 @@ public class SoldierComponent : MonoBehaviour {
 
 	public Vector2 Position {
 		get {
-			return (Vector2)transform.position;
+			return transform.position;
 		}
 	}
 
