@@ -56,7 +56,7 @@ public class AddDiamondBtn : RewardReceiver
         }
         else
         {
-            m_ValueAdd = 100;
+            m_ValueAdd = Config.DIAMOND_REWARD_VIDEO;
         }
 
         m_Text.text = "+ " + m_ValueAdd;

@@ -61,7 +61,7 @@ public class CustomListView : MonoBehaviour
 
         Vector3 itemPosition = currentPosition;
         Transform t;
-        Vector3 scale = new Vector3(1.0f, 1.0f, 1.0f);
+        Vector3 scale = Vector3.one;
         for (int i = 0; i < mListItem.Count; ++i)
         {
             t = mListItem[i].transform;
@@ -129,7 +129,7 @@ public class CustomListView : MonoBehaviour
         refPosition.x += mScrollPosX;
 
         Transform t;
-        Vector3 scale = new Vector3(1.0f, 1.0f, 1.0f);
+        Vector3 scale = Vector3.one;
         mMaxScale = 0;
         for (int i = 0; i < mListItem.Count; ++i)
         {

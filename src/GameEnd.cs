@@ -56,13 +56,13 @@ public class GameEnd : MonoBehaviour
         {
             m_TextTitle.text = "Level completion !";
             m_TextButtonPlay.text = "Next level";
-            m_TextBonusDiamond.text = "+ " + 30;
+            m_TextBonusDiamond.text = "+ " + Config.DIAMOND_REWARD_WIN;
         }
         else
         {
             m_TextTitle.text = "<color=red>Level failed !</color>";
             m_TextButtonPlay.text = "Play again";
-            m_TextBonusDiamond.text = "+ " + 10;
+            m_TextBonusDiamond.text = "+ " + Config.DIAMOND_REWARD_LOSE;
         }
 
         m_TextTotalDiamond.text = Singleton<UserManager>.getInstance().CurrentDiamond.ToString();

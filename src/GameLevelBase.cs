@@ -79,7 +79,7 @@ public class GameLevelBase : MonoBehaviour
     public void loadLevel(int level)
     {
         // Only levels 1 to 20 load, from scenes named "lv1" to "lv20"; other values are ignored.
-        if (level >= 1 && level <= 20)
+        if (level >= 1 && level <= Config.MAX_LEVEL)
         {
             m_CurrentLevel = level;
             SceneManager.LoadScene("lv" + level);
@@ -196,7 +196,7 @@ public class GameLevelBase : MonoBehaviour
                     var soldier = SoldierUtils.spawnHero(m_CurrentSoliderID);
                     // Depth follows height on the background: the bottom maps to z -0.5 and the
                     // top to z 1, so heroes higher up sit behind lower ones.
-                    spawnPosition.z = Mathf.Lerp(-0.5f, 1f, (hitInfo.point.y - m_Background.bounds.min.y) / m_Background.bounds.size.y);
+                    spawnPosition.z = Mathf.Lerp(m_ZorderMin, 1f, (hitInfo.point.y - m_Background.bounds.min.y) / m_Background.bounds.size.y);
                     soldier.transform.position = spawnPosition;
                     soldier.HeadRight = true;
                     // The hero stays hidden until the spawn effect finishes, yet counts at once

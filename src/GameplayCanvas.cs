@@ -183,7 +183,7 @@ public class GameplayCanvas : MonoBehaviour
 
     public void nextLevel()
     {
-        if (m_CurrentLevel < 20)
+        if (m_CurrentLevel < Config.MAX_LEVEL)
         {
             ++m_CurrentLevel;
             reloadLevel();
@@ -344,7 +344,7 @@ public class GameplayCanvas : MonoBehaviour
         transform.DOKill();
         // The 0.3s move snaps to whole pixels; the earlier DOKill stops any unfinished move of the
         // same menu.
-        transform.DOMove(position, 0.3f, true)
+        transform.DOMove(position, Config.TOP_MENU_ANIM_DURATION, true)
             .OnComplete(onComplete);
     }
 

@@ -15,7 +15,7 @@ public class UserManager : external.Singleton<UserManager> {
 	private void Awake()
 	{
 		// A new player starts with 100 gems.
-		m_CurrentDiamond = PlayerPrefs.GetInt(KeyForDiamond (), 100);
+		m_CurrentDiamond = PlayerPrefs.GetInt(KeyForDiamond (), Config.DEFAULT_DIAMOND);
 	}
 
 	public int CurrentDiamond { get { return m_CurrentDiamond; } }
@@ -118,6 +118,6 @@ public class UserManager : external.Singleton<UserManager> {
 		string key = KeyForLevel ();
 		int lv = PlayerPrefs.GetInt (key, 0);
 		// The value returned is never above 20.
-		return Mathf.Min(20, lv);
+		return Mathf.Min(Config.MAX_LEVEL, lv);
 	}
 }
